@@ -412,7 +412,7 @@ namespace ADResetter
 
         public void loguj(string text)
         {
-            string folderPath = AppDomain.CurrentDomain.BaseDirectory + "logs\\";
+            string folderPath = AppDomain.CurrentDomain.BaseDirectory + "logs" + Path.DirectorySeparatorChar;
             if (!Directory.Exists(folderPath))
             {
                 Directory.CreateDirectory(folderPath);
