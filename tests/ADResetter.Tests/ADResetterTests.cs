@@ -51,8 +51,8 @@ namespace ADResetter.Tests
                 p.Kill();
             if (Directory.Exists(Path.Combine(Application.StartupPath, "backups")))
                 Directory.Delete(Path.Combine(Application.StartupPath, "backups"), true);
-            if (Directory.Exists(AppData))
-                Directory.Delete(AppData, true);
+            if (Directory.Exists(Temp))
+                Directory.Delete(Temp, true);
         }
 
         [Fact]
