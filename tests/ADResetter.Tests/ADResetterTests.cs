@@ -60,11 +60,18 @@ namespace ADResetter.Tests
         {
             string conf = Path.Combine(Temp, "system.conf");
             Directory.CreateDirectory(Temp);
-            File.WriteAllText(conf, "ad.anynet.alias=x\nad.anynet.id=987654321\n");
-            Assert.Equal("987654321", AnyDeskHelper.GetAnyDeskIdFromConf(conf));
-            File.WriteAllText(conf, "ad.anynet.alias=x\n");
-            Assert.Null(AnyDeskHelper.GetAnyDeskIdFromConf(conf));
-            Assert.Null(AnyDeskHelper.GetAnyDeskIdFromConf(Path.Combine(Temp, "nema.conf")));
+            try
+            {
+                File.WriteAllText(conf, "ad.anynet.alias=x\nad.anynet.id=987654321\n");
+                Assert.Equal("987654321", AnyDeskHelper.GetAnyDeskIdFromConf(conf));
+                File.WriteAllText(conf, "ad.anynet.alias=x\n");
+                Assert.Null(AnyDeskHelper.GetAnyDeskIdFromConf(conf));
+                Assert.Null(AnyDeskHelper.GetAnyDeskIdFromConf(Path.Combine(Temp, "nema.conf")));
+            }
+            finally
+            {
+                Directory.Delete(Temp, true);
+            }
 
             Assert.Equal("gz", Form.vratiEkstenziju("arhiva.backup.tar.gz"));
         }
