@@ -236,14 +236,14 @@ namespace ADResetter
                 return StopService(procOrService);
             }
 
-            string exeName = Path.GetFileNameWithoutExtension(procOrService);
+            string processName = Path.GetFileNameWithoutExtension(procOrService);
             loguj($"Stopiram proces {procOrService}");
 
             // 3. Ubijam sve procese sa zadatim imenom
             try
             {
                 loguj("Uoci stopiranja");
-                foreach (var proc in Process.GetProcessesByName(exeName))
+                foreach (var proc in Process.GetProcessesByName(processName))
                 {
                     loguj($"Listam procese, sada sam na: {procOrService}");
                     try
@@ -261,7 +261,7 @@ namespace ADResetter
 
                 while (waited < maxWaitMs)
                 {
-                    if (Process.GetProcessesByName(exeName).Length == 0)
+                    if (Process.GetProcessesByName(processName).Length == 0)
                     {
                         loguj($"Proces {procOrService} uspesno zaustavljen.");
                         return true;
@@ -270,7 +270,7 @@ namespace ADResetter
                     waited += waitStepMs;
                 }
 
-                if (Process.GetProcessesByName(exeName).Length > 0)
+                if (Process.GetProcessesByName(processName).Length > 0)
                 {
                     loguj($"Upozorenje: Proces {procOrService} nije zaustavljen nakon pokusaja zaustavljanja.");
                 }
