@@ -68,9 +68,7 @@ namespace ADResetter
             try
             {
                 var s = new ServiceController(serviceName);
-                bool r = s.Status == ServiceControllerStatus.Running;
-
-                return r;
+                return s.Status == ServiceControllerStatus.Running;
             }
             catch
             {
@@ -225,7 +223,7 @@ namespace ADResetter
             if (!success)
                 throw new Exception(message);
 
-            return (payload);
+            return payload;
         }
 
         public bool StopApp(string procOrService)
@@ -380,9 +378,7 @@ namespace ADResetter
         public string vratiEkstenziju(string filename)
         {
             filename = Reverse(filename);
-            string ext = Reverse(filename.Substring(0, filename.IndexOf(".")));
-
-            return ext;
+            return Reverse(filename.Substring(0, filename.IndexOf(".")));
 
         }
 
