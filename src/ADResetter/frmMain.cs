@@ -186,7 +186,7 @@ namespace ADResetter
             {
                 if (value == "stop")
                 {
-                    // 1. Prvo zaustavi "pravi" servis ako postoji (npr. AnyDesk)
+                    // Prvo zaustavi "pravi" servis ako postoji (npr. AnyDesk)
                     bool stopped = false;
                     string procOrServiceName = Path.GetFileNameWithoutExtension(exeName);
 
@@ -228,7 +228,7 @@ namespace ADResetter
 
         public bool StopApp(string procOrService)
         {
-            // 1. Prvo zaustavi "pravi" servis ako postoji (npr. AnyDesk)
+            // Prvo zaustavi "pravi" servis ako postoji (npr. AnyDesk)
             if (ServiceExists(procOrService))
             {
                 return StopService(procOrService);
@@ -237,7 +237,7 @@ namespace ADResetter
             string processName = Path.GetFileNameWithoutExtension(procOrService);
             loguj($"Stopiram proces {procOrService}");
 
-            // 3. Ubijam sve procese sa zadatim imenom
+            // Ubijam sve procese sa zadatim imenom
             try
             {
                 loguj("Uoci stopiranja");
